@@ -129,6 +129,7 @@ public class GameManager : MonoBehaviour
 	    // Leaving to the title works even after game over, since it is checked first.
 	    if (Input.GetKey("escape") || Input.GetKeyDown("joystick button 6"))
 	    {
+            Time.timeScale = 1;
             Application.LoadLevel("Title");
 	        return;
 	    }

@@ -202,6 +202,11 @@ public class GameTests
         Input.PressKey("escape");
         Play.Frames(1);
         Assert.Single(Play.All<TitleScreen>());
+        Input.PressKey("4");
+        Play.Frames(2);
+        Input.SetAxis("Team1_1H", 1);
+        Play.Frames(10);
+        Assert.True(Play.Player(1, 1).transform.position.x > -4.9f);
     }
 
     // Holds the sticks until their players have left the arena, then lets go.
