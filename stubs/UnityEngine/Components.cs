@@ -128,7 +128,7 @@ namespace UnityEngine
 
     public enum KeyCode { Escape, M, Alpha4, Alpha6, Alpha8 }
 
-    public enum HideFlags { None = 0, HideAndDontSave = 61 }
+    public enum HideFlags { HideAndDontSave = 61 }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute

@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public const float FrameTime = 0.02f;
+        internal const float FrameTime = 0.02f;
         public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
         public static bool Quit { get; internal set; }
         /// <summary>The GUI buttons drawn in the last frame.</summary>
@@ -273,7 +273,8 @@ namespace UnityEngine
     {
         static HashSet<string> next = new HashSet<string>(), down = new HashSet<string>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        static Vector2? nextClick, click;
+        static Vector2? nextClick;
+        internal static Vector2? click;
 
         /// <summary>Key down in the next frame, by name ("escape", "4", "joystick button 7").</summary>
         public static void PressKey(string name) { next.Add("key " + name); }
@@ -282,7 +283,6 @@ namespace UnityEngine
         public static void SetAxis(string name, float value) { axes[name] = value; }
         /// <summary>Mouse button 0 down in the next frame at a screen point, top left origin like GUI rects.</summary>
         public static void Click(float x, float y) { nextClick = new Vector2(x, y); }
-        internal static Vector2? ClickPoint { get { return click; } }
 
         internal static void NextFrame()
         {
@@ -329,7 +329,7 @@ namespace UnityEngine
         public static bool Button(Rect position, string text)
         {
             Engine.drawn.Add((position, text));
-            return Input.ClickPoint is Vector2 p && position.Contains(p);
+            return Input.click is Vector2 p && position.Contains(p);
         }
     }
 
