@@ -223,7 +223,8 @@ namespace UnityEngine
         // Moves the bodies, then sends trigger and collision messages for the overlapping colliders.
         static void Step()
         {
-            foreach (Rigidbody body in Live().Select(g => g.rigidbody).Where(r => r != null))
+            IEnumerable<GameObject> live = Live();
+            foreach (Rigidbody body in live.Select(g => g.rigidbody).Where(r => r != null))
             {
                 if (!body.isKinematic)
                 {
@@ -232,7 +233,7 @@ namespace UnityEngine
                 }
                 body.force = Vector3.zero;
             }
-            var colliders = Live().Select(g => g.GetComponent<Collider>()).Where(c => c != null)
+            var colliders = live.Select(g => g.GetComponent<Collider>()).Where(c => c != null)
                 .Select(c => (c, p: (Vector2)c.transform.position, r: Math.Max(c.transform.lossyScale.x, c.transform.lossyScale.y) / 2)).ToList();
             var touching = new List<(Collider a, Collider b)>();
             for (int i = 0; i < colliders.Count; i++)
