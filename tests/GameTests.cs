@@ -139,8 +139,8 @@ public class GameTests
         float ballDistance = ball.transform.position.magnitude;
         Play.Frames(50);
 
-        Assert.Equal(5, manager.ArenaRadius, 1);
-        Assert.Equal(ballDistance / 2, ball.transform.position.magnitude, 1);
+        Assert.Equal(5, manager.ArenaRadius, 0.05f);
+        Assert.Equal(ballDistance / 2, ball.transform.position.magnitude, 0.05f);
         Assert.Equal(4, Play.All<Player>().Length);
 
         Play.Frames(10);
@@ -155,6 +155,9 @@ public class GameTests
         Player shooter = Play.Player(1, 1), victim = Play.Player(1, 2);
         shooter.backstabArrowRespawn = 0.2f;
         victim.transform.position = new Vector3(-5, -7);
+        // No ball may change a score on the way, so the drain's power is known.
+        foreach (Ball ball in Play.All<Ball>())
+            Object.Destroy(ball.gameObject);
         Play.Frames(1);
         float shooterScore = shooter.Score, drained = victim.Score * victim.backstabMultiplier;
 
