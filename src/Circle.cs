@@ -47,7 +47,7 @@ public class Circle : MonoBehaviour {
 		triangles = new int[numberOfPoints * 3];
 		for (int i = 0; i < vertices.Length; i++){
 			colors[i] = outerColor;
-            normals[i] = transform.TransformDirection(normal);
+            normals[i] = normal;
 		}
 		colors[0] = innerColor;
 		// Negative step lays the rim points clockwise around the normal; with 32 points each step

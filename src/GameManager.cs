@@ -194,7 +194,9 @@ public class GameManager : MonoBehaviour
             bool collisionWithPlayers = false;
             foreach (Player p in players)
             {
-                float distance = Vector3.Distance(p.transform.position, position);
+                // Both points folded into one quadrant give the distance to the nearest of the four
+                // mirrored balls.
+                float distance = Vector3.Distance(new Vector3(Mathf.Abs(p.transform.position.x), Mathf.Abs(p.transform.position.y), p.transform.position.z), new Vector3(Mathf.Abs(position.x), Mathf.Abs(position.y)));
                 if (distance < ballSpawnMinDistance)
                 {
                     collisionWithPlayers = true;
@@ -311,6 +313,9 @@ public class GameManager : MonoBehaviour
     public void DestroyPlayer(Player player, bool backstabbed)
     {
         Destroy(player.gameObject);
+        // The object goes only at the end of the frame, so it is hidden now: the winning check and
+        // further physics steps of this frame no longer see the dying player.
+        player.gameObject.SetActive(false);
 
         if (backstabbed)
         {

@@ -8,14 +8,14 @@ public class Ground : MonoBehaviour
 	public Vector3 velocity;
 
 	/// <summary>
-	///  Berührt der Ball den Boden?
+	///  Wieviele Bälle berühren den Boden?
 	/// </summary>
-	private bool ballInside;
+	private int ballInside;
 
 	public void Awake()
 	{
         
-		ballInside = false;
+		ballInside = 0;
 	}
 
 	// Use this for initialization
@@ -24,7 +24,7 @@ public class Ground : MonoBehaviour
 	
 	// Update is called once per frame
 	void Update () {
-		if(ballInside)
+		if(ballInside > 0)
 		{
 			// Moves the parent of the ground while a ball touches it, not the ground itself.
 			transform.parent.transform.Translate(velocity*Time.deltaTime);
@@ -35,14 +35,13 @@ public class Ground : MonoBehaviour
 	{
 		if(other.GetComponent<Ball>() == null)
 			return;
-		ballInside = true;
+		ballInside++;
 	}
 
 	void OnTriggerExit(Collider other)
 	{
 		if(other.GetComponent<Ball>() == null)
 			return;
-		// Any single ball leaving clears the flag, even if another ball is still inside.
-		ballInside = false;
+		ballInside--;
 	}
 }

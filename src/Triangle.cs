@@ -49,7 +49,7 @@ public class Triangle : MonoBehaviour {
 		
 		for (int i = 0; i < vertices.Length; i++) {
 			colors[i] = Color.white;
-			normals[i] = transform.TransformDirection(normal);
+			normals[i] = normal;
 		}
 		
 		Vector3 centeroid = new Vector3();

@@ -88,6 +88,7 @@ namespace UnityEngine
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+        public static float Abs(float f) { return Math.Abs(f); }
 
         // Turns from current towards target the shorter way round, by at most maxDelta degrees.
         public static float MoveTowardsAngle(float current, float target, float maxDelta)
