@@ -105,7 +105,7 @@ public class Player : MonoBehaviour {
 
 		// Without a teammate no arrow is created, so the action button does nothing for this
 		// player.
-		Player player = GetOtherTeamPlayer ();
+		Player player = GetTeammate ();
 		if (player == null) {
 			return;
 		}
@@ -172,10 +172,10 @@ public class Player : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Despite the name, this returns a teammate: the first other live player with the same
-	/// teamIndex, or null when there is none.
+	/// Returns a teammate: the first other live player with the same teamIndex, or null when there
+	/// is none.
 	/// </summary>
-	Player GetOtherTeamPlayer() {
+	Player GetTeammate() {
 		return gameManager.players
 			.Where (player => player != null && player != this)
 			.FirstOrDefault (player => player.teamIndex == teamIndex);
