@@ -245,20 +245,20 @@ public class GameManager : MonoBehaviour
             //Team-Team Distanz 
             float team2team = playerDimensions * 2.0f + playerSpawnDistance;
 
-            Vector3 tveya, horizontal;
-            tveya = new Vector3();
-            horizontal = new Vector3();
+            Vector3 teamPosition, partnerOffset;
+            teamPosition = new Vector3();
+            partnerOffset = new Vector3();
             // Teams 0 and 1 sit left and right with partners split vertically, teams 2 and 3 top
             // and bottom with partners split horizontally; a fifth team would spawn at the centre.
             switch (i)
             {
-                case 0: tveya.x -= playerSpawnPosition; horizontal.y = team2team / 2.0f; break;
-                case 1: tveya.x += playerSpawnPosition; horizontal.y = team2team / 2.0f; break;
-                case 2: tveya.y += playerSpawnPosition; horizontal.x = team2team / 2.0f; break;
-                case 3: tveya.y -= playerSpawnPosition; horizontal.x = team2team / 2.0f; break;
+                case 0: teamPosition.x -= playerSpawnPosition; partnerOffset.y = team2team / 2.0f; break;
+                case 1: teamPosition.x += playerSpawnPosition; partnerOffset.y = team2team / 2.0f; break;
+                case 2: teamPosition.y += playerSpawnPosition; partnerOffset.x = team2team / 2.0f; break;
+                case 3: teamPosition.y -= playerSpawnPosition; partnerOffset.x = team2team / 2.0f; break;
             }
-            CreatePlayer(i, 0, tveya + horizontal);
-            CreatePlayer(i, 1, tveya + horizontal * -1);
+            CreatePlayer(i, 0, teamPosition + partnerOffset);
+            CreatePlayer(i, 1, teamPosition + partnerOffset * -1);
         }
     }
 
