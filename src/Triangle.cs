@@ -52,10 +52,10 @@ public class Triangle : MonoBehaviour {
 			normals[i] = normal;
 		}
 		
-		Vector3 centeroid = new Vector3();
+		Vector3 centroid = new Vector3();
 		// Centroid is the plain average of the points; with no points this divides by zero.
-		centeroid = points.Aggregate(centeroid, (Vector3 current, Vector3 point) => current+point) / points.Length;
-		vertices[0] = centeroid;
+		centroid = points.Aggregate(centroid, (Vector3 current, Vector3 point) => current+point) / points.Length;
+		vertices[0] = centroid;
 		
 		int v = 1;
 		// Slot t is the second corner of each triangle; slot t-1 stays 0, the centroid.
